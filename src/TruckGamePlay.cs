@@ -166,7 +166,9 @@ public class TruckGamePlay : MonoBehaviour
             // Levels must load before the vehicle, because InitRickShaw reads the spawn point from
             // SelectedLevelInfo.
             InitLevels();        
+            intEnvironment();
             InitRickShaw();
+            initRickShawAssets();
             timerControler.SetActive(false);
             pakingController.SetActive(false);
         }

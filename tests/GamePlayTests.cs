@@ -16,6 +16,8 @@ public class SceneTest
 
     protected TruckGamePlay Game => Program.GamePlay;
 
+    protected int StarsShown => Enumerable.Range(0, 3).Count(i => this.Game.gameCompleteStars.transform.GetChild(i).gameObject.activeSelf);
+
     protected string[] Lines => this.output.ToString().Split(Environment.NewLine);
 
     protected void Load(params string[] prefs)
@@ -53,6 +55,17 @@ public class GamePlayTests : SceneTest
         Assert.Equal(level == 1, this.Game.PhotoTarget.activeSelf);
         Assert.Equal(level == 2, this.Game.CheckPointTarget.activeSelf);
         Assert.Equal(level == 0, this.Game.fLevelTCollider.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(0, true)]
+    [InlineData(2, false)]
+    public void LevelStartShowsTheLevelsEnvironment(int level, bool offroad)
+    {
+        this.Load("SelectedTask=" + level);
+
+        Assert.Equal(offroad, this.Game.OffroadTrack.activeSelf);
+        Assert.Equal(!offroad, this.Game.HillyEnv.activeSelf);
     }
 
     [Fact]
@@ -97,6 +110,46 @@ public class GamePlayTests : SceneTest
     }
 
     [Fact]
+    public void CargoVehicleCountsTheLevelsCargoSet()
+    {
+        this.Load("SelectedTask=1", "SelectedVehicle=1");
+        Transform sets = this.Game.SelectedRickShaw.transform.GetChild(0);
+
+        Assert.Equal("4 / 4", this.Game.TargetText.text);
+        Assert.Equal(new[] { false, true, false, true }, new[] { sets.GetChild(0).gameObject.activeSelf, sets.GetChild(1).gameObject.activeSelf, this.Game.assetsIcon[0].activeSelf, this.Game.assetsIcon[1].activeSelf });
+    }
+
+    [Fact]
+    public void LosingTheLastCargoEndsTheRun()
+    {
+        this.Load("SelectedTask=0", "SelectedVehicle=1");
+
+        this.Press("ResetTarget", "ResetTarget");
+        Assert.Equal("1 / 3", this.Game.TargetText.text);
+        Assert.False(this.Game.GameOverController.activeSelf);
+
+        this.Press("ResetTarget");
+        Assert.Equal("0 / 3", this.Game.TargetText.text);
+        Assert.True(this.Game.GameOverController.activeSelf);
+    }
+
+    [Fact]
+    public void LevelCompleteGivesStarsByTheCargoHeldAndKeepsTheBest()
+    {
+        this.Load("SelectedTask=1", "SelectedVehicle=1");
+
+        this.Press("ResetTarget", "JeepGameCompleted", "wait 2");
+        Assert.Equal(2, PlayerPrefs.GetInt("Star1"));
+        Assert.Equal(2, this.StarsShown);
+        Assert.Equal(500, PlayerPrefs.GetInt("TotalCoins"));
+
+        this.Press("RestartClick", "ResetTarget", "ResetTarget", "ResetTarget", "JeepGameCompleted", "wait 2");
+        Assert.Equal(1, this.StarsShown);
+        Assert.Equal(2, PlayerPrefs.GetInt("Star1"));
+        Assert.Equal(1000, PlayerPrefs.GetInt("TotalCoins"));
+    }
+
+    [Fact]
     public void LevelCompleteWithVehicleZeroGivesThreeStarsAndCoins()
     {
         this.Load("SelectedTask=0", "SelectedVehicle=0", "TotalCoins=100");
@@ -104,7 +157,7 @@ public class GamePlayTests : SceneTest
         this.Press("JeepGameCompleted", "wait 2");
 
         Assert.True(this.Game.GameCompleteController.activeSelf);
-        Assert.Equal(3, Enumerable.Range(0, 3).Count(i => this.Game.gameCompleteStars.transform.GetChild(i).gameObject.activeSelf));
+        Assert.Equal(3, this.StarsShown);
         Assert.Equal("500", this.Game.EarnedCoinText.text);
         Assert.Equal(600, PlayerPrefs.GetInt("TotalCoins"));
         Assert.Equal(3, PlayerPrefs.GetInt("Star0"));
