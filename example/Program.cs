@@ -77,13 +77,14 @@ public static class Program
                 field.SetValue(GamePlay, Make(field.Name).AddComponent<Text>());
         }
         GamePlay.aListener = GamePlay.cameraSelection.AddComponent<AudioListener>();
+        GamePlay.cameraSelection.AddComponent<CameraSelection>().offset = new Vector3(0, 3, -6);
         GamePlay.GameSounds = Make("GameSounds").AddComponent<SoundController>();
         GamePlay.GameSounds.ButtonAudioClip = new AudioClip { name = "ButtonClick" };
         GamePlay.GameSounds.photoAudioClip = new AudioClip { name = "PhotoClick" };
         for (int i = 0; i < 3; i++)
             Make("Star" + i, GamePlay.gameCompleteStars);
-        Make("ObjectTimer", GamePlay.ObjectTarget);
-        Make("CheckPointTimer", GamePlay.CheckPointTarget);
+        Make("ObjectTimer", GamePlay.ObjectTarget).AddComponent<TargetTimer>().GamePlay = GamePlay;
+        Make("CheckPointTimer", GamePlay.CheckPointTarget).AddComponent<TargetTimer>().GamePlay = GamePlay;
         GamePlay.assetsIcon = new[] { Make("AssetsIcon0"), Make("AssetsIcon1") };
 
         GamePlay.FreePositions = new GameObject[4];
@@ -114,7 +115,7 @@ public static class Program
             };
         }
 
-        // Two vehicles; each has its cargo sets (3 and 4 pieces) under its first child, and a wheel.
+        // Two vehicles; each has its cargo sets (3 and 4 pieces) under its first child, and a driven wheel.
         GamePlay.RickShaws = new GameObject[2];
         for (int v = 0; v < 2; v++)
         {
@@ -126,9 +127,11 @@ public static class Program
                 for (int piece = 0; piece < 3 + set; piece++)
                     Make("CargoPiece" + piece, assets);
             }
-            GameObject wheelCollider = Make("WheelCollider", vehicle);
-            wheelCollider.AddComponent<WheelCollider>();
-            Make("Wheel", vehicle).AddComponent<WheelColliderSync>().TyreWheelColliderGameObject = wheelCollider;
+            WheelCollider wheelCollider = Make("WheelCollider", vehicle).AddComponent<WheelCollider>();
+            Make("Wheel", vehicle).AddComponent<WheelColliderSync>().TyreWheelColliderGameObject = wheelCollider.gameObject;
+            RickShawController drive = vehicle.AddComponent<RickShawController>();
+            drive.DriveWheels = new[] { wheelCollider };
+            drive.MotorTorque = 400;
         }
     }
 }

@@ -365,6 +365,8 @@ namespace UnityEngine
         public float rpm;
 
         public float suspensionDistance;
+
+        public float motorTorque;
     }
 
     public class HideInInspector : Attribute

@@ -18,6 +18,8 @@ public class SceneTest
 
     protected int StarsShown => Enumerable.Range(0, 3).Count(i => this.Game.gameCompleteStars.transform.GetChild(i).gameObject.activeSelf);
 
+    protected WheelCollider DriveWheel => (WheelCollider)this.Game.SelectedRickShaw.transform.GetChild(1).gameObject.GetComponent(typeof(WheelCollider));
+
     protected string[] Lines => this.output.ToString().Split(Environment.NewLine);
 
     protected void Load(params string[] prefs)
@@ -78,6 +80,45 @@ public class GamePlayTests : SceneTest
         Assert.Null(this.Game.ObjectiveText.text);
         Assert.All(this.Game.TLevels, Assert.NotNull);
         Assert.False(this.Game.timerControler.activeSelf || this.Game.pakingController.activeSelf);
+    }
+
+    [Fact]
+    public void CameraFollowsTheVehicle()
+    {
+        this.Load("SelectedTask=3");
+        Transform camera = this.Game.cameraSelection.transform;
+
+        this.Press("wait 0.02");
+        Assert.Equal(new Vector3(30, 3, -6), camera.position);
+        this.Game.SelectedRickShaw.transform.position = new Vector3(5, 1, 2);
+        this.Press("wait 0.02");
+        Assert.Equal(new Vector3(5, 4, -4), camera.position);
+    }
+
+    [Fact]
+    public void DriveButtonsWorkGearAndAccelerator()
+    {
+        this.Load("SelectedTask=0");
+        
+        this.Press("RacePressed", "wait 0.02");
+        Assert.Equal(400, this.DriveWheel.motorTorque);
+        this.Press("TgleGear", "wait 0.02");
+        Assert.Equal(-400, this.DriveWheel.motorTorque);
+        this.Press("RaceUnPressed", "wait 0.02");
+        Assert.Equal(0, this.DriveWheel.motorTorque);
+        Assert.DoesNotContain(this.Lines, line => line.Contains("no receiver"));
+    }
+
+    [Fact]
+    public void LevelTimerRunsOutIntoTimesUp()
+    {
+        this.Load("SelectedTask=2");
+
+        // The checkpoint timer starts 2 s in with the level's 40 s.
+        this.Press("wait 41.9");
+        Assert.False(this.Game.TimesUpController.activeSelf);
+        this.Press("wait 0.2");
+        Assert.True(this.Game.TimesUpController.activeSelf);
     }
 
     [Fact]
@@ -280,7 +321,7 @@ public class GamePlayTests : SceneTest
     public void WheelTurnsByRpmAndStandsBelowItsCollider()
     {
         this.Load("SelectedTask=0");
-        WheelCollider collider = (WheelCollider)this.Game.SelectedRickShaw.transform.GetChild(1).gameObject.GetComponent(typeof(WheelCollider));
+        WheelCollider collider = this.DriveWheel;
         Transform wheel = this.Game.SelectedRickShaw.transform.GetChild(2);
         collider.rpm = 30;
         collider.suspensionDistance = 0.5f;
