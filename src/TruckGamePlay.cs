@@ -519,12 +519,9 @@ public class TruckGamePlay : MonoBehaviour
     public virtual void MangingStars()
     {       
         string prefStr = "Star" + LevelNo;
-        float val1 = (float)currenttarget;
-       
-        float val2 = (float)maxtarget;
         // Share of cargo still held, e.g. 3 of 4 left gives 75 and two stars; with maxtarget 0 the
         // division is not finite and no branch matches.
-        float percent = (val1 / val2) * 100;
+        float percent = ((float)currenttarget / maxtarget) * 100;
 
         Debug.Log("percent" + percent);
         int prefStar = PlayerPrefs.GetInt(prefStr);     
@@ -571,12 +568,11 @@ public class TruckGamePlay : MonoBehaviour
 
         lockFrom = PlayerPrefs.GetInt("lockFrom");
 
-        int temp = LevelNo;
-        Debug.Log("LevelNo " + temp);
+        Debug.Log("LevelNo " + LevelNo);
 
         // The unlock pointer moves by one only when the finished level is at or past it and below
         // 9, so replays of earlier levels unlock nothing.
-        if (lockFrom <= temp && temp < 9)
+        if (lockFrom <= LevelNo && LevelNo < 9)
         {
             lockFrom += 1;
             PlayerPrefs.SetInt("lockFrom", lockFrom);

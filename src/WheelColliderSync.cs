@@ -23,7 +23,7 @@ public class WheelColliderSync : MonoBehaviour
         // 120 rpm at 0.02 s is 14.4 degrees.
         transform.Rotate(this.TyreWheelCollider.rpm/60*360*Time.deltaTime, 0, 0);
         // position
-        this.transform.position = (this.TyreWheelColliderGameObject.transform.position - ((Vector3)(this.TyreWheelColliderGameObject.transform.up * this.TyreWheelCollider.suspensionDistance)));
+        this.transform.position = (this.TyreWheelColliderGameObject.transform.position - (this.TyreWheelColliderGameObject.transform.up * this.TyreWheelCollider.suspensionDistance));
     }
 
 }
