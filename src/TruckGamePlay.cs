@@ -313,21 +313,21 @@ public class TruckGamePlay : MonoBehaviour
 
     public virtual void initRickShawAssets()
     {
-        GameObject thingy = SelectedRickShaw.transform.GetChild(0).gameObject;
-        for(int i=0;i<thingy.transform.GetChildCount();i++){
+        GameObject cargoSets = SelectedRickShaw.transform.GetChild(0).gameObject;
+        for(int i=0;i<cargoSets.transform.GetChildCount();i++){
 
             // Children of the vehicle's first child are the cargo sets; assetsIcon must have at
             // least as many entries, matched by index.
             if(i==this.SelectedLevelInfo.selectedAssetsIndex){
 
-                thingy.transform.GetChild(i).gameObject.SetActive(true);
-                this.SelectedAssets = thingy.transform.GetChild(i).gameObject;
+                cargoSets.transform.GetChild(i).gameObject.SetActive(true);
+                this.SelectedAssets = cargoSets.transform.GetChild(i).gameObject;
 
                 this.assetsIcon[i].SetActive(true);
             }
             else
             {
-                thingy.transform.GetChild(i).gameObject.SetActive(false);
+                cargoSets.transform.GetChild(i).gameObject.SetActive(false);
                 this.assetsIcon[i].SetActive(false);
             }
         }
