@@ -224,9 +224,7 @@ public class TruckGamePlay : MonoBehaviour
 
     public virtual void InitFreeModeRickShaw()
     {
-        int i = 0;
-
-        for (i = 0; i < this.RickShaws.Length; i++)
+        for (int i = 0; i < this.RickShaws.Length; i++)
         {
             int selectedCarIndex = PlayerPrefs.GetInt("SelectedVehicle");
 
@@ -366,9 +364,7 @@ public class TruckGamePlay : MonoBehaviour
 
     public virtual void InitRickShaw()
     {
-        int i = 0;
-
-        for (i = 0; i < this.RickShaws.Length; i++)
+        for (int i = 0; i < this.RickShaws.Length; i++)
         {
             int selectedCarIndex = PlayerPrefs.GetInt("SelectedVehicle");
 
@@ -428,9 +424,7 @@ public class TruckGamePlay : MonoBehaviour
 
     public virtual void ManageLevels()
     {
-        int i = 0;
-
-        for (i = 0; i < this.TLevels.Length; i++)
+        for (int i = 0; i < this.TLevels.Length; i++)
         {
             if (i == this.LevelNo)
                 {
