@@ -1,4 +1,3 @@
-#pragma warning disable 219, 414, 168
 using System;
 using UnityEngine;
 
